@@ -89,6 +89,7 @@ public class GameManager : MonoBehaviour
     public void NextLevel()
     {
         winMessage.SetActive(false);
+        Time.timeScale = 1;
         // Levels run 1 to maxLevels and wrap back to 1: after Level4 comes Level1.
         currLevel++;
         if (currLevel > maxLevels)

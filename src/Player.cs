@@ -56,12 +56,12 @@ public class Player : MonoBehaviour
         }
         else if (other.gameObject.tag == "Corrupted")
         {
-            // A deadly folder ends the game, but execution continues this frame, so crush flags
-            // and the crush check still run.
+            // A deadly folder ends the game, and nothing more of this contact is handled.
             if (other.gameObject.GetComponent<CorruptedFolder>().isDeadly())
             {
                 GameManager.GetInstance().Lose();
                 Destroy(gameObject);
+                return;
             }
             // The other object's position in player-local space gives the side it touched, and
             // SetCrush sets the matching flag.
