@@ -24,16 +24,14 @@ public class GameManager : MonoBehaviour
     private int currLevel;
 
     /// <summary>
-    /// The event is subscribed before the duplicate check, so a duplicate that is destroyed still
-    /// registers its handler.
+    /// Only the first instance handles scene changes; a duplicate is destroyed.
     /// </summary>
     private void Awake()
     {
-        SceneManager.activeSceneChanged += ChangedActiveScene;
-
         if (self == null)
         {
             self = this;
+            SceneManager.activeSceneChanged += ChangedActiveScene;
         }
         else
         {
